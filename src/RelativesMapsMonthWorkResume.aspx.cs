@@ -451,8 +451,8 @@ public class EmployeesMonthWorkResume : BasePage
                             rdays++;
                         }
 
-                        DateTime sde = new DateTime();
                         DateTime date = Convert.ToDateTime(dt.Rows[w]["date"]);
+                        DateTime sde = date;
                         // These durations come back as DateTime values. Only their hour and minute
                         // parts are used (plus the second for the minimum), so any day part is
                         // ignored.
