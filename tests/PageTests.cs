@@ -62,7 +62,7 @@ public class PageTests
         site.Day("r1", "2025-03-03", 2, "07:45");
         site.Day("r2", "2025-03-03", 2, "07:45");
 
-        Browser page = new Browser(site).SignIn("tester", "EN").Report("2025-03-01", "2025-03-31", "dt", "r1", "r2");
+        Browser page = new Browser(site).SignIn("tester", "EN").Report("2025-03-01", "2025-03-31", "dt", "r1", "r2", "e1");
 
         Assert.Equal(2, page.Rows);
         Assert.Equal(new[] { "r1", "2001", "Employee 2001", "Tests", "8h 0min", "7h 45min", "0h 15min", "0h 0min", "1 dia(s)", "0 days", "", "", "2" }, page.Row("r1"));
