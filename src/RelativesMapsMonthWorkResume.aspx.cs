@@ -171,9 +171,10 @@ public class EmployeesMonthWorkResume : BasePage
         loadLanguageResources();
 
         // The access check comes after the language resources load, so the refusal message appears
-        // in the selected language.
+        // in the selected language. A refused user's postback of the report button builds no report.
         if (!UserFunctions.Contains(Oids.oidFunctionstimetrackPortalReportsMonthResume))
         {
+            ASPxButtonReport.Click -= Button1_Click;
             ShowAlertBox(time.track.logic.Resources.Localization.Resx.YouAreNotAllowedToAccessThisPage, "Warning", HomeUrl);
             return;
         }
@@ -400,8 +401,8 @@ public class EmployeesMonthWorkResume : BasePage
 
     /// <summary>
     /// Computes one employee's row over the selected range, adds it to result and adds its figures
-    /// to the session totals. Any exception drops the row silently, and totals already added before
-    /// the failure stay.
+    /// to the session totals once all its figures are computed. An exception is logged and drops the
+    /// row before any of its figures reach the totals.
     /// </summary>
     private void doSomething(string idEmployee)
     {
@@ -415,6 +416,7 @@ public class EmployeesMonthWorkResume : BasePage
             Hashtable hJustAbsences = new Hashtable();
             Hashtable hUnJustAbsences = new Hashtable();
             int daysWork = 0;
+            int nrHolidays = 0;
             string justifyString = "";
             int rdays = 0;
             List<string> allocatedRegimes = new List<string>();
@@ -431,13 +433,9 @@ public class EmployeesMonthWorkResume : BasePage
             // the default vacation text.
             if (dt != null)
             {
-                int nrHolidays = 0;
-
-
                 // Vacation days are counted only when the work resume is not null.
                 nrHolidays = GetNrHolidays(idEmployee, startDate, endDate);
                 totalDaysString = nrHolidays + GetStringDay(nrHolidays);
-                totalVacations += nrHolidays;
 
 
                 if (dt.Rows.Count > 0)
@@ -815,7 +813,7 @@ public class EmployeesMonthWorkResume : BasePage
 
                         unJustAbsences = unJustAbsences.Add(aaux);
 
-                        if (holidays.TotalMinutes > 0.0)
+                        if (aux.TotalMinutes > 0.0)
                         {
                             daysWork++;
 
@@ -848,6 +846,7 @@ public class EmployeesMonthWorkResume : BasePage
             }
 
 
+            totalVacations += nrHolidays;
             totalMinHours += aa;
             totalMinMinutes += holidays.Minutes;
             totalWorkHours += aa2;
@@ -896,7 +895,10 @@ public class EmployeesMonthWorkResume : BasePage
 
 
         }
-        catch { }
+        catch (Exception ex)
+        {
+            time.track.utils.Shared.Log.Error("", ex);
+        }
 
 
     }
@@ -937,7 +939,7 @@ public class EmployeesMonthWorkResume : BasePage
             DateTime aux1 = Convert.ToDateTime(row["startDate"]);
             DateTime aux2 = Convert.ToDateTime(row["endDate"]);
 
-            if (aux1 < startDate && endDate < aux1)
+            if (aux1 < startDate && aux2 < startDate)
             {
                 continue;
             }

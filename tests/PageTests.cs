@@ -52,6 +52,7 @@ public class PageTests
         Browser page = new Browser(site).SignIn("clerk", "EN");
 
         Assert.Contains("alert(\"Warning: You are not allowed to access this page.\");window.location.href = \"/Login.aspx\";", page.Page);
+        Assert.DoesNotContain("report-rows", page.Report("2025-03-01", "2025-03-31", "e3").Page);
     }
 
     [Fact]
@@ -61,6 +62,7 @@ public class PageTests
         site.Employee("r2", 2002);
         site.Day("r1", "2025-03-03", 2, "07:45");
         site.Day("r2", "2025-03-03", 2, "07:45");
+        site.Sql("INSERT INTO workResume VALUES ('r1', '2025-03-08 00:00:00', 2, '1900-01-01 00:00:00', '1900-01-01 00:00:00', '1900-01-01 00:00:00', 0, 0, 0, 0, 0)");
 
         Browser page = new Browser(site).SignIn("tester", "EN").Report("2025-03-01", "2025-03-31", "dt", "r1", "r2", "e1");
 

@@ -90,12 +90,19 @@ public class RuleTests
     }
 
     [Fact]
-    public void VacationPeriodsAreClippedToTheRange()
+    public void VacationPeriodsAreClippedToTheRangeAndARowThatFailsAddsNoneToTheTotal()
     {
         site.Employee("v1", 3401);
         site.Sql("INSERT INTO vacations VALUES ('v1', '2025-02-25 00:00:00', '2025-03-05 23:59:59'), ('v1', '2025-03-28 00:00:00', '2025-04-04 23:59:59')," +
             "('v1', '2025-02-10 00:00:00', '2025-02-12 23:59:59'), ('v1', '2025-04-07 00:00:00', '2025-04-09 23:59:59')");
+        // v2's fault day is on a schedule without its hours, so v2's row fails.
+        site.Employee("v2", 3402);
+        site.Sql("INSERT INTO vacations VALUES ('v2', '2025-03-17 00:00:00', '2025-03-19 23:59:59'); INSERT INTO schedules (idSchedule, name, isento) VALUES (5, 'Shift', 0)");
+        site.Day("v2", "2025-03-03", 5, "00:00", fault: true);
 
-        Assert.Equal("5 days", Report("v1")[Holidays]);
+        Browser page = new Browser(site).SignIn("tester", "EN").Report("2025-03-01", "2025-03-31", "v1", "v2");
+
+        Assert.Equal("5 days", page.Row("v1")[Holidays]);
+        Assert.Equal("5 days", page.Value("TotalHolidays"));
     }
 }
