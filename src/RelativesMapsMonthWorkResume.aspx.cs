@@ -9,10 +9,6 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Xml.Linq;
 
-using System.Collections.Generic;
-using System.Data;
-using System.Linq;
-using System.Web;
 using DevExpress.Web.ASPxTreeList;
 
 
@@ -61,7 +57,7 @@ public class EmployeesMonthWorkResume : BasePage
     {
         get
         {
-            return (MasterPage)base.Master;
+            return base.Master;
         }
     }
 
@@ -165,8 +161,8 @@ public class EmployeesMonthWorkResume : BasePage
             
         }
 
-        ((DevExpress.Web.ASPxTreeList.ASPxTreeList)(TreeDeps)).DataSource = dtDepartmentsEmployeesTree;
-        ((System.Web.UI.Control)(TreeDeps)).DataBind();
+        TreeDeps.DataSource = dtDepartmentsEmployeesTree;
+        TreeDeps.DataBind();
 
         loadLanguageResources();
 
@@ -185,7 +181,7 @@ public class EmployeesMonthWorkResume : BasePage
         {
           
 
-            ((DevExpress.Web.ASPxTreeList.ASPxTreeList)(TreeDeps)).ExpandAll();
+            TreeDeps.ExpandAll();
 
             string portugues = string.Format(time.track.logic.Shared.Rm_GetString("ViewPage", "PT"), time.track.logic.Shared.Rm_GetString("ReportMonthlySummary", "PT"));
             string english = string.Format(time.track.logic.Shared.Rm_GetString("ViewPage", "EN"), time.track.logic.Shared.Rm_GetString("ReportMonthlySummary", "EN"));
@@ -704,7 +700,7 @@ public class EmployeesMonthWorkResume : BasePage
                                     {
                                         int idx = allocatedRegimes.IndexOf(idReason);
 
-                                        allocatedRegimesCount[idx] = (allocatedRegimesCount[idx]) + 1;
+                                        allocatedRegimesCount[idx] = allocatedRegimesCount[idx] + 1;
 
                                     }
                                     else
@@ -842,7 +838,7 @@ public class EmployeesMonthWorkResume : BasePage
 
                 // The justification text is built as " name (count);" for each reason, in the
                 // order first seen. Two reasons seen 3 and 1 times give " A (3); B (1);".
-                justifyString = justifyString + " " + allocatedRegimes[r].ToString() + " (" + allocatedRegimesCount[r].ToString() + ");";
+                justifyString = justifyString + " " + allocatedRegimes[r] + " (" + allocatedRegimesCount[r].ToString() + ");";
             }
 
 
