@@ -315,7 +315,7 @@ public class EmployeesMonthWorkResume : BasePage
             Page.Session["generatedReport"] = null;
 
             // A new table replaces the one kept in Session, so rows from an earlier run never
-            // carry over. The column order must match the Rows.Add call in doSomething.
+            // carry over. The column order must match the Rows.Add call in AddEmployeeRow.
             result = new DataTable();
             result.Rows.Clear();
             result.Columns.Add("idEmployee", typeof(string));
@@ -348,7 +348,7 @@ public class EmployeesMonthWorkResume : BasePage
 
             if (OnlyIsData)
             {
-                doSomething(loggedIdEmployees);
+                AddEmployeeRow(loggedIdEmployees);
             }
             else
             {
@@ -383,7 +383,7 @@ public class EmployeesMonthWorkResume : BasePage
                     {
                         continue;
                     }
-                    doSomething(node.Key);   
+                    AddEmployeeRow(node.Key);   
                 }
             }
         }
@@ -400,7 +400,7 @@ public class EmployeesMonthWorkResume : BasePage
     /// to the session totals once all its figures are computed. An exception is logged and drops the
     /// row before any of its figures reach the totals.
     /// </summary>
-    private void doSomething(string idEmployee)
+    private void AddEmployeeRow(string idEmployee)
     {
         try
         {
@@ -532,7 +532,7 @@ public class EmployeesMonthWorkResume : BasePage
                                             time.track.utils.Shared.Log.Error("Error: startPreviousDay not defined. Use default false", ex);
                                         }
                                         // isento is read without a guard. A null or non-boolean
-                                        // value throws, and the catch in doSomething drops the
+                                        // value throws, and the catch in AddEmployeeRow drops the
                                         // whole employee row.
                                         isIsento = Convert.ToBoolean(dtsche.Rows[0]["isento"]);
 
@@ -780,7 +780,7 @@ public class EmployeesMonthWorkResume : BasePage
                             // work-resume rows in that Monday-to-Sunday week, using integer
                             // division. 2400 / 5 = 480 minutes, or 8h per day, while 2400 / 7 =
                             // 342 and the remainder is dropped. If the week has no rows, the
-                            // division by zero throws and the catch in doSomething leaves this
+                            // division by zero throws and the catch in AddEmployeeRow leaves this
                             // employee out of the report.
                             aux = TimeSpan.FromMinutes(auxTotalWorkHoursInWeek / nrDaysWorkInWeek);
 
