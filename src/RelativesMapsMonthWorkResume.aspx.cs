@@ -406,8 +406,8 @@ public class EmployeesMonthWorkResume : BasePage
         {
 
             DataTable emp = TimeTrackLogic.Logic.DbMethods.getEmployee(idEmployee, false);
-            TimeSpan holidays = new TimeSpan(0, 0, 0);
-            TimeSpan justAbsences = new TimeSpan(0, 0, 0);
+            TimeSpan requiredTime = new TimeSpan(0, 0, 0);
+            TimeSpan workedTime = new TimeSpan(0, 0, 0);
             TimeSpan unJustAbsences = new TimeSpan(0, 0, 0);
             Hashtable hJustAbsences = new Hashtable();
             Hashtable hUnJustAbsences = new Hashtable();
@@ -787,11 +787,10 @@ public class EmployeesMonthWorkResume : BasePage
                         }
 
 
-                        // Despite the names, holidays sums each day's required time and
-                        // justAbsences sums the worked time. They become the minWorkHours and
-                        // totalWorkHours columns.
-                        holidays += aux;
-                        justAbsences += checkLessTime2;
+                        // The required and worked time become the minWorkHours and totalWorkHours
+                        // columns.
+                        requiredTime += aux;
+                        workedTime += checkLessTime2;
 
                         TimeSpan aaux = new TimeSpan(0, 0, 0, 0, 0);
                         // A shortfall counts only when some time was worked and it is below the
@@ -824,12 +823,12 @@ public class EmployeesMonthWorkResume : BasePage
 
             // TimeSpan.Hours stops at 23, so whole days are folded back into hours: 1 day 5h 30min
             // is shown as 29h 30min.
-            int aa = holidays.Hours + (holidays.Days * 24);
-            int aa2 = justAbsences.Hours + (justAbsences.Days * 24);
+            int requiredHours = requiredTime.Hours + (requiredTime.Days * 24);
+            int workedHours = workedTime.Hours + (workedTime.Days * 24);
 
             totalDaysStringUsed = daysWork + " dia(s)";
-            string x = aa + "h " + holidays.Minutes + "min";
-            string x2 = aa2 + "h " + justAbsences.Minutes + "min";
+            string requiredText = requiredHours + "h " + requiredTime.Minutes + "min";
+            string workedText = workedHours + "h " + workedTime.Minutes + "min";
 
             justifiedNrAbsencesDays = GetJustifiedNrAbsencesDays(idEmployee, startDate, endDate, out hJustAbsences);
             UnjustifiedNrAbsencesDays = GetUnjustifiedNrAbsencesDays(idEmployee, startDate, endDate, unJustAbsences, hUnJustAbsences, hJustAbsences);
@@ -843,10 +842,10 @@ public class EmployeesMonthWorkResume : BasePage
 
 
             totalVacations += nrHolidays;
-            totalMinHours += aa;
-            totalMinMinutes += holidays.Minutes;
-            totalWorkHours += aa2;
-            totalWorkMinutes += justAbsences.Minutes;
+            totalMinHours += requiredHours;
+            totalMinMinutes += requiredTime.Minutes;
+            totalWorkHours += workedHours;
+            totalWorkMinutes += workedTime.Minutes;
 
             // The totals are parsed back from the "Nh Mmin" text, so "12h 30min" splits into "12"
             // and " 30min". If the justified text fails to parse, the unjustified one is skipped
@@ -883,7 +882,7 @@ public class EmployeesMonthWorkResume : BasePage
                 }
 
                 result.Rows.Add(idEmployee, emp.Rows[0]["number"], emp.Rows[0]["name"], emp.Rows[0]["department"],
-                        x, x2, UnjustifiedNrAbsencesDays,
+                        requiredText, workedText, UnjustifiedNrAbsencesDays,
                         justifiedNrAbsencesDays, totalDaysStringUsed, totalDaysString,
                         justifyString, minOrSemObs, numRows);
 
