@@ -446,7 +446,6 @@ public class EmployeesMonthWorkResume : BasePage
                         }
 
                         DateTime date = Convert.ToDateTime(dt.Rows[w]["date"]);
-                        DateTime sde = date;
                         // These durations come back as DateTime values. Only their hour and minute
                         // parts are used (plus the second for the minimum), so any day part is
                         // ignored.
@@ -716,7 +715,7 @@ public class EmployeesMonthWorkResume : BasePage
                         }
 
 
-                        TimeSpan aux = new TimeSpan(minWorkHours.Hour, minWorkHours.Minute, minWorkHours.Second);
+                        TimeSpan dayRequiredTime = new TimeSpan(minWorkHours.Hour, minWorkHours.Minute, minWorkHours.Second);
                         TimeSpan checkLessTime2 = new TimeSpan(checkLessTime.Hours, checkLessTime.Minutes, checkLessTime.Seconds);
                         Schedules schedule = new Schedules(TimeTrackLogic.Logic, idEmployee, date);
 
@@ -782,33 +781,33 @@ public class EmployeesMonthWorkResume : BasePage
                             // 342 and the remainder is dropped. If the week has no rows, the
                             // division by zero throws and the catch in AddEmployeeRow leaves this
                             // employee out of the report.
-                            aux = TimeSpan.FromMinutes(auxTotalWorkHoursInWeek / nrDaysWorkInWeek);
+                            dayRequiredTime = TimeSpan.FromMinutes(auxTotalWorkHoursInWeek / nrDaysWorkInWeek);
 
                         }
 
 
                         // The required and worked time become the minWorkHours and totalWorkHours
                         // columns.
-                        requiredTime += aux;
+                        requiredTime += dayRequiredTime;
                         workedTime += checkLessTime2;
 
-                        TimeSpan aaux = new TimeSpan(0, 0, 0, 0, 0);
+                        TimeSpan shortfall = new TimeSpan(0, 0, 0, 0, 0);
                         // A shortfall counts only when some time was worked and it is below the
                         // required time. Fault days keep checkLessTime at zero, so they add
                         // nothing here; their absences are counted by reason above.
-                        if (checkLessTime2 < aux && checkLessTime2 != new TimeSpan(0, 0, 0, 0, 0))
+                        if (checkLessTime2 < dayRequiredTime && checkLessTime2 != new TimeSpan(0, 0, 0, 0, 0))
                         {
-                            aaux = aux - checkLessTime2;
-                            if (!hUnJustAbsences.ContainsKey(sde.Date))
+                            shortfall = dayRequiredTime - checkLessTime2;
+                            if (!hUnJustAbsences.ContainsKey(date.Date))
                             {
-                                hUnJustAbsences.Add(sde.Date, new Absences(TimeTrackLogic.Logic, sde.Date, sde.Date, Oids.oidReasonsFault, aaux.Days, aaux.Hours, aaux.Minutes));
+                                hUnJustAbsences.Add(date.Date, new Absences(TimeTrackLogic.Logic, date.Date, date.Date, Oids.oidReasonsFault, shortfall.Days, shortfall.Hours, shortfall.Minutes));
                             }
                         }
 
 
-                        unJustAbsences = unJustAbsences.Add(aaux);
+                        unJustAbsences = unJustAbsences.Add(shortfall);
 
-                        if (aux.TotalMinutes > 0.0)
+                        if (dayRequiredTime.TotalMinutes > 0.0)
                         {
                             daysWork++;
 
