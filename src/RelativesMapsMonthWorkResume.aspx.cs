@@ -415,8 +415,8 @@ public class EmployeesMonthWorkResume : BasePage
             int nrHolidays = 0;
             string justifyString = "";
             int rdays = 0;
-            List<string> allocatedRegimes = new List<string>();
-            List<int> allocatedRegimesCount = new List<int>();
+            List<string> faultDayReasons = new List<string>();
+            List<int> faultDayReasonCounts = new List<int>();
             string justifiedNrAbsencesDays = "0h 0min";
             string UnjustifiedNrAbsencesDays = "0h 0min";
             string totalDaysString = "0 dias";
@@ -691,21 +691,21 @@ public class EmployeesMonthWorkResume : BasePage
                                 for (int az = 0; az < absDt.Rows.Count; az++)
                                 {
                                     // Absences are tallied by reason name, not by id.
-                                    // allocatedRegimes and allocatedRegimesCount are parallel
+                                    // faultDayReasons and faultDayReasonCounts are parallel
                                     // lists and must stay aligned by index.
-                                    string idReason = absDt.Rows[az]["reasonName"].ToString();
+                                    string reasonName = absDt.Rows[az]["reasonName"].ToString();
 
-                                    if (allocatedRegimes.Contains(idReason))
+                                    if (faultDayReasons.Contains(reasonName))
                                     {
-                                        int idx = allocatedRegimes.IndexOf(idReason);
+                                        int idx = faultDayReasons.IndexOf(reasonName);
 
-                                        allocatedRegimesCount[idx] = allocatedRegimesCount[idx] + 1;
+                                        faultDayReasonCounts[idx] = faultDayReasonCounts[idx] + 1;
 
                                     }
                                     else
                                     {
-                                        allocatedRegimes.Add(idReason);
-                                        allocatedRegimesCount.Add(1);
+                                        faultDayReasons.Add(reasonName);
+                                        faultDayReasonCounts.Add(1);
 
 
                                     }
@@ -831,12 +831,12 @@ public class EmployeesMonthWorkResume : BasePage
 
             justifiedNrAbsencesDays = GetJustifiedNrAbsencesDays(idEmployee, startDate, endDate, out hJustAbsences);
             UnjustifiedNrAbsencesDays = GetUnjustifiedNrAbsencesDays(idEmployee, startDate, endDate, unJustAbsences, hUnJustAbsences, hJustAbsences);
-            for (int r = 0; r < allocatedRegimes.Count; r++)
+            for (int r = 0; r < faultDayReasons.Count; r++)
             {
 
                 // The justification text is built as " name (count);" for each reason, in the
                 // order first seen. Two reasons seen 3 and 1 times give " A (3); B (1);".
-                justifyString = justifyString + " " + allocatedRegimes[r] + " (" + allocatedRegimesCount[r].ToString() + ");";
+                justifyString = justifyString + " " + faultDayReasons[r] + " (" + faultDayReasonCounts[r] + ");";
             }
 
 
