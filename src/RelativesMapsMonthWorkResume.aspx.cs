@@ -248,11 +248,11 @@ public class EmployeesMonthWorkResume : BasePage
         }
         else
         {
-            int gd = GenerateData();
+            int generated = GenerateData();
             // GenerateData returns -1 for a bad range and 0 when nothing is selected. Clearing
             // result makes GenerateReport show the no-data message. It returns 1 even when an
             // exception was logged.
-            if (gd <= 0)
+            if (generated <= 0)
             {
                 result = null;
             }
@@ -849,16 +849,16 @@ public class EmployeesMonthWorkResume : BasePage
             // The totals are parsed back from the "Nh Mmin" text, so "12h 30min" splits into "12"
             // and " 30min". If the justified text fails to parse, the unjustified one is skipped
             // as well, because both sit in the same empty catch.
-            string[] dk = justifiedNrAbsencesDays.Split('h');
+            string[] hoursAndMinutes = justifiedNrAbsencesDays.Split('h');
             try
             {
-                totalJustifiedHours += Convert.ToInt32(dk[0]);
-                totalJustifiedMinutes += Convert.ToInt32(dk[1].Replace("min", ""));
+                totalJustifiedHours += Convert.ToInt32(hoursAndMinutes[0]);
+                totalJustifiedMinutes += Convert.ToInt32(hoursAndMinutes[1].Replace("min", ""));
 
-                dk = UnjustifiedNrAbsencesDays.Split('h');
+                hoursAndMinutes = UnjustifiedNrAbsencesDays.Split('h');
 
-                totalUnjustifiedHours += Convert.ToInt32(dk[0]);
-                totalUnjustifiedMinutes += Convert.ToInt32(dk[1].Replace("min", ""));
+                totalUnjustifiedHours += Convert.ToInt32(hoursAndMinutes[0]);
+                totalUnjustifiedMinutes += Convert.ToInt32(hoursAndMinutes[1].Replace("min", ""));
             }
             catch { }
 
@@ -930,31 +930,31 @@ public class EmployeesMonthWorkResume : BasePage
 
         foreach (DataRow row in vacations.Rows)
         {
-            DateTime aux1 = Convert.ToDateTime(row["startDate"]);
-            DateTime aux2 = Convert.ToDateTime(row["endDate"]);
+            DateTime vacationStart = Convert.ToDateTime(row["startDate"]);
+            DateTime vacationEnd = Convert.ToDateTime(row["endDate"]);
 
-            if (aux1 < startDate && aux2 < startDate)
+            if (vacationStart < startDate && vacationEnd < startDate)
             {
                 continue;
             }
-            else if (aux1 > endDate && aux2 > endDate)
+            else if (vacationStart > endDate && vacationEnd > endDate)
             {
                 continue;
             }
 
             // Periods are clipped to the selected range before counting days. A period from the
             // 25th to the 5th, with a range starting on the 1st, counts only the 1st to the 5th.
-            if (aux1 <= startDate)
+            if (vacationStart <= startDate)
             {
-                aux1 = startDate;
+                vacationStart = startDate;
             }
-            if (aux2 >= endDate)
+            if (vacationEnd >= endDate)
             {
-                aux2 = endDate;
+                vacationEnd = endDate;
             }
 
             Absences a = new Absences(TimeTrackLogic.Logic);
-            nrHolidays += a.CalculateNumbDays(idEmpTmp, aux1, aux2);
+            nrHolidays += a.CalculateNumbDays(idEmpTmp, vacationStart, vacationEnd);
         }
 
         return nrHolidays;
