@@ -317,7 +317,6 @@ public class EmployeesMonthWorkResume : BasePage
             // A new table replaces the one kept in Session, so rows from an earlier run never
             // carry over. The column order must match the Rows.Add call in AddEmployeeRow.
             result = new DataTable();
-            result.Rows.Clear();
             result.Columns.Add("idEmployee", typeof(string));
             result.Columns.Add("number", typeof(string));
             result.Columns.Add("name", typeof(string));
@@ -436,8 +435,6 @@ public class EmployeesMonthWorkResume : BasePage
 
                 if (dt.Rows.Count > 0)
                 {
-                    daysWork = 0;
-
                     for (int w = 0; w < dt.Rows.Count; w++)
                     {
                         if (Convert.ToBoolean(dt.Rows[w]["notTratedExceptions"]))
