@@ -713,7 +713,7 @@ public class EmployeesMonthWorkResume : BasePage
 
 
                         TimeSpan dayRequiredTime = new TimeSpan(minWorkHours.Hour, minWorkHours.Minute, minWorkHours.Second);
-                        TimeSpan checkLessTime2 = new TimeSpan(checkLessTime.Hours, checkLessTime.Minutes, checkLessTime.Seconds);
+                        TimeSpan dayWorkedTime = new TimeSpan(checkLessTime.Hours, checkLessTime.Minutes, checkLessTime.Seconds);
                         Schedules schedule = new Schedules(TimeTrackLogic.Logic, idEmployee, date);
 
                         DateTime startOfWeek = date;
@@ -722,7 +722,7 @@ public class EmployeesMonthWorkResume : BasePage
                         if (schedule.IsWeekIsento)
                         {
                             int nrDaysWorkInWeek = 0;
-                            int auxTotalWorkHoursInWeek = 0;
+                            int minWeekWorkMinutes = 0;
 
                             // Weeks run Monday to Sunday. A Wednesday gives the Monday two days
                             // before through the following Sunday at 23:59:59, as long as the row
@@ -767,18 +767,18 @@ public class EmployeesMonthWorkResume : BasePage
                             DateTime auxDate = schedule.MinWeekWorkHours;
                             while (auxDate.Day > 1)
                             {
-                                auxTotalWorkHoursInWeek += 1440;
+                                minWeekWorkMinutes += 1440;
                                 auxDate = auxDate.AddDays(-1);
                             }
-                            auxTotalWorkHoursInWeek += auxDate.Hour * 60;
-                            auxTotalWorkHoursInWeek += auxDate.Minute;
+                            minWeekWorkMinutes += auxDate.Hour * 60;
+                            minWeekWorkMinutes += auxDate.Minute;
                             // The weekly minimum is spread evenly over the days that have
                             // work-resume rows in that Monday-to-Sunday week, using integer
                             // division. 2400 / 5 = 480 minutes, or 8h per day, while 2400 / 7 =
                             // 342 and the remainder is dropped. If the week has no rows, the
                             // division by zero throws and the catch in AddEmployeeRow leaves this
                             // employee out of the report.
-                            dayRequiredTime = TimeSpan.FromMinutes(auxTotalWorkHoursInWeek / nrDaysWorkInWeek);
+                            dayRequiredTime = TimeSpan.FromMinutes(minWeekWorkMinutes / nrDaysWorkInWeek);
 
                         }
 
@@ -786,15 +786,15 @@ public class EmployeesMonthWorkResume : BasePage
                         // The required and worked time become the minWorkHours and totalWorkHours
                         // columns.
                         requiredTime += dayRequiredTime;
-                        workedTime += checkLessTime2;
+                        workedTime += dayWorkedTime;
 
                         TimeSpan shortfall = new TimeSpan(0, 0, 0, 0, 0);
                         // A shortfall counts only when some time was worked and it is below the
                         // required time. Fault days keep checkLessTime at zero, so they add
                         // nothing here; their absences are counted by reason above.
-                        if (checkLessTime2 < dayRequiredTime && checkLessTime2 != new TimeSpan(0, 0, 0, 0, 0))
+                        if (dayWorkedTime < dayRequiredTime && dayWorkedTime != new TimeSpan(0, 0, 0, 0, 0))
                         {
-                            shortfall = dayRequiredTime - checkLessTime2;
+                            shortfall = dayRequiredTime - dayWorkedTime;
                             if (!hUnJustAbsences.ContainsKey(date.Date))
                             {
                                 hUnJustAbsences.Add(date.Date, new Absences(TimeTrackLogic.Logic, date.Date, date.Date, Oids.oidReasonsFault, shortfall.Days, shortfall.Hours, shortfall.Minutes));
